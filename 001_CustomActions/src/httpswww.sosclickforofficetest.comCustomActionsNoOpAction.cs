@@ -1,0 +1,9 @@
+namespace CustomActions
+{
+    /// <summary>
+    /// Has no members, so it adds no behaviour of its own.
+    /// </summary>
+    public class NoOpAction
+    {
+    }
+}
