@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text;
 using log4net;
 using log4net.Appender;
 using log4net.Config;
@@ -29,6 +30,8 @@ namespace SOSClickForOffice.Common.ErrorLogger
             {
                 File = LogFilePath,
                 AppendToFile = true,
+                // No byte order mark, so a file that got no entry is empty and can be removed.
+                Encoding = new UTF8Encoding(false),
                 Layout = layout,
                 LockingModel = new RemoveEmptyResidualMinimalLock()
             };
