@@ -1,0 +1,29 @@
+using System.Windows;
+using MahApps.Metro.Controls;
+
+namespace SOSClickForOffice.WPF
+{
+    /// <summary>
+    /// Interaction logic for HelpWindow.xaml
+    /// </summary>
+    public partial class HelpWindow : MetroWindow
+    {
+        /// <summary>
+        /// Initializes a new instance of the <see cref="HelpWindow"/> class.
+        /// </summary>
+        public HelpWindow()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// Handles the Click event of the Close Button control.
+        /// </summary>
+        /// <param name="sender">The source of the event.</param>
+        /// <param name="e">The <see cref="RoutedEventArgs"/> instance containing the event data.</param>
+        private void BtnClose_Click(object sender, RoutedEventArgs e)
+        {
+            this.Close();
+        }
+    }
+}
