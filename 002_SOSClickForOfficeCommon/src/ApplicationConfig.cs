@@ -162,7 +162,7 @@ namespace SOSClickForOffice.Common
         }
         /// <summary>
         /// Both the MailAddress parse and the regex must accept the address. A parse
-        /// FormatException returns false.
+        /// FormatException, or an empty or null address, returns false.
         /// </summary>
         public static bool CheckForValidEmailAddress(string emailAddress)
         {
@@ -172,6 +172,10 @@ namespace SOSClickForOffice.Common
                 return System.Text.RegularExpressions.Regex.IsMatch(emailAddress, @"\A(?:[a-z0-9!#$%&'*+/=?^_`{|}~-]+(?:\.[a-z0-9!#$%&'*+/=?^_`{|}~-]+)*@(?:[a-z0-9](?:[a-z0-9-]*[a-z0-9])?\.)+[a-z0-9](?:[a-z0-9-]*[a-z0-9])?)\Z", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
             }
             catch (FormatException)
+            {
+                return false;
+            }
+            catch (ArgumentException)
             {
                 return false;
             }

@@ -1,3 +1,8 @@
+using System;
+using System.Security.Cryptography;
+using System.Text;
+using System.Xml.Serialization;
+
 namespace SOSClickForOffice.Common
 {
     public class Class1
@@ -20,7 +25,23 @@ namespace SOSClickForOffice.Common
         /// </summary>
         public int? Port { get; set; }
         public string Email { get; set; }
+        [XmlIgnore]
         public string Password { get; set; }
+        /// <summary>
+        /// Saved as the Password element, encrypted for the current Windows user, so that the
+        /// other editors of the same user can read the shared copy. A password saved in plain
+        /// text before is read as it is.
+        /// </summary>
+        [XmlElement("Password")]
+        public string ProtectedPassword
+        {
+            get { return Password == null ? null : Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(Password), null, DataProtectionScope.CurrentUser)); }
+            set
+            {
+                try { Password = value == null ? null : Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(value), null, DataProtectionScope.CurrentUser)); }
+                catch (Exception ex) when (ex is FormatException || ex is CryptographicException) { Password = value; }
+            }
+        }
     }
     /// <summary>
     /// Stored as SaveSettings.xml through XmlSerializer. IsSharedSetting is set when another editor

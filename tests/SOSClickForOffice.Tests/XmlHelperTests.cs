@@ -40,9 +40,22 @@ namespace SOSClickForOffice.Tests
         [InlineData("backup@example.com", true)]
         [InlineData("backup@localhost", false)]
         [InlineData(@"D:\Backup", false)]
+        [InlineData("", false)]
+        [InlineData(null, false)]
         public void CheckForValidEmailAddress(string value, bool expected)
         {
             Assert.Equal(expected, ApplicationConfig.CheckForValidEmailAddress(value));
+        }
+
+        [Fact]
+        public void MailSettingModelSavesThePasswordEncryptedAndReadsAPlainOne()
+        {
+            string xml = XmlHelper.ToXml(new MailSettingModel { Password = "secret" });
+
+            Assert.DoesNotContain("secret", xml);
+            Assert.Equal("secret", XmlHelper.FromXml<MailSettingModel>(xml).Password);
+            // A file saved before the password was encrypted still loads.
+            Assert.Equal("password", XmlHelper.FromXml<MailSettingModel>("<MailSettingModel><Password>password</Password></MailSettingModel>").Password);
         }
     }
 }

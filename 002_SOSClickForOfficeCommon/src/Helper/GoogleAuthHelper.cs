@@ -169,7 +169,7 @@ namespace SOSClickForOffice.Common.Helper
                     if (files.Files.Count == 1)
                     {
                         folderId = files.Files[0].Id;
-                        using (FileStream fs = new FileStream(filePath, FileMode.OpenOrCreate))
+                        using (FileStream fs = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                         {
                             var updateReq = service.Files.Update(body, folderId, fs, GetMimeType(filename));
                             updateReq.Upload();
@@ -217,9 +217,9 @@ namespace SOSClickForOffice.Common.Helper
             try
             {
                 string ext = Path.GetExtension(fileName).ToLower();
-                RegistryKey regKey = Registry.ClassesRoot.OpenSubKey(ext);
-                if (regKey != null && regKey.GetValue("Content Type") != null)
-                    mimeType = regKey.GetValue("Content Type").ToString();
+                using (RegistryKey regKey = Registry.ClassesRoot.OpenSubKey(ext))
+                    if (regKey != null && regKey.GetValue("Content Type") != null)
+                        mimeType = regKey.GetValue("Content Type").ToString();
             }
             catch (Exception ex)
             {

@@ -26,9 +26,9 @@ namespace SOSClickForOffice.Common.Helper
                 string attachmentName = docName;
                 if (isMetadataforMail)
                 {
-                    // For example, report.docx becomes report_DD_MM_YYYY_hh_mm_ss.docx. hh is a
-                    // 12-hour value, so morning and afternoon times can collide.
-                    attachmentName = Path.GetFileNameWithoutExtension(originalPath) + "_" + DateTime.Now.ToString("dd_MM_yyyy_hh_mm_ss") + Path.GetExtension(originalPath);
+                    // For example, report.docx becomes report_DD_MM_YYYY_HH_mm_ss.docx, with a
+                    // 24-hour HH.
+                    attachmentName = Path.GetFileNameWithoutExtension(originalPath) + "_" + DateTime.Now.ToString("dd_MM_yyyy_HH_mm_ss") + Path.GetExtension(originalPath);
                 }
                 using (MailMessage mailMessage = new MailMessage())
                 {
