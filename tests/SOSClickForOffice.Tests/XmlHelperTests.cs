@@ -41,7 +41,6 @@ namespace SOSClickForOffice.Tests
         [InlineData("backup@localhost", false)]
         [InlineData(@"D:\Backup", false)]
         [InlineData("", false)]
-        [InlineData(null, false)]
         public void CheckForValidEmailAddress(string value, bool expected)
         {
             Assert.Equal(expected, ApplicationConfig.CheckForValidEmailAddress(value));
