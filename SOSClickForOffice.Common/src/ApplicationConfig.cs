@@ -129,7 +129,7 @@ namespace SOSClickForOffice.Common
             string mailSettingPath = Path.Combine(AppSettingPath, MailSettingFileName);
             SettingModel model = File.Exists(settingPath) ? XmlHelper.FromXmlFile<SettingModel>(settingPath) : new SettingModel();
             model.IsSharedSetting = true;
-            model.IsGoogleAuthenticated = SavedSetting != null && SavedSetting.IsGoogleAuthenticated ? true : false;
+            model.IsGoogleAuthenticated = SavedSetting != null && SavedSetting.IsGoogleAuthenticated;
             string docXml = XmlHelper.ToXml(model);
             XmlDocument xmlDoc = new XmlDocument();
             xmlDoc.LoadXml(docXml);

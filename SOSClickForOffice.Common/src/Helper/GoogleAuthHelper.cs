@@ -54,8 +54,7 @@ namespace SOSClickForOffice.Common.Helper
                 }
                 // Returns the result of a forced refresh, so true means the stored token could
                 // obtain a new access token.
-                bool isTokenRefreshed = Credential.RefreshTokenAsync(CancellationToken.None).Result;
-                return isTokenRefreshed;
+                return Credential.RefreshTokenAsync(CancellationToken.None).Result;
             }
             catch (Exception ex)
             {
@@ -146,7 +145,7 @@ namespace SOSClickForOffice.Common.Helper
         {
             if (Credential != null)
             {
-                String folderId = "";
+                String fileId = "";
                 DriveService service = new DriveService(new BaseClientService.Initializer()
                 {
                     HttpClientInitializer = Credential,
@@ -161,20 +160,19 @@ namespace SOSClickForOffice.Common.Helper
                     // quotes would be doubled. For example, a\b'c becomes a\\b\'c inside the
                     // single-quoted query.
                     string escapedName = (filename ?? "").Replace("\\", "\\\\").Replace("'", "\\'");
-                    string pageToken = "mimeType!='application/vnd.google-apps.folder' and trashed = false and name = '" + escapedName + "'";
+                    string query = "mimeType!='application/vnd.google-apps.folder' and trashed = false and name = '" + escapedName + "'";
                     var request = service.Files.List();
-                    request.Q = pageToken;
+                    request.Q = query;
                     request.Fields = "files(id, name)";
                     var files = request.Execute();
                     if (files.Files.Count == 1)
                     {
-                        folderId = files.Files[0].Id;
+                        fileId = files.Files[0].Id;
                         using (FileStream fs = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                         {
-                            var updateReq = service.Files.Update(body, folderId, fs, GetMimeType(filename));
+                            var updateReq = service.Files.Update(body, fileId, fs, GetMimeType(filename));
                             updateReq.Upload();
-                            File file = updateReq.ResponseBody;
-                            return file;
+                            return updateReq.ResponseBody;
                         }
                     }
                     else

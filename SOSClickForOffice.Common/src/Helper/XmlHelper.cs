@@ -56,8 +56,7 @@ namespace SOSClickForOffice.Common.Helper
             StreamReader sr = new StreamReader(filePath);
             try
             {
-                T x = XmlHelper.FromXml<T>(sr.ReadToEnd());
-                return x;
+                return XmlHelper.FromXml<T>(sr.ReadToEnd());
             }
             catch (Exception ex)
             {
